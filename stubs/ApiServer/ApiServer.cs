@@ -47,8 +47,7 @@ namespace stubs
         {
             Prefix = prefix;
             listener.Prefixes.Add(prefix);
-            string dir = Path.GetDirectoryName(typeof(ApiServer).Assembly.Location);
-            data = JObject.Parse(File.ReadAllText(Path.Combine(dir, "data.json")));
+            data = JObject.Parse(File.ReadAllText(Path.Combine(AppDomain.CurrentDomain.BaseDirectory, "data.json")));
         }
 
         public static void Main(string[] args)
