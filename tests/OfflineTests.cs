@@ -4,6 +4,7 @@ using Xunit;
 
 namespace tests
 {
+    [Collection("static options")]
     public class OfflineTests
     {
         [Fact]
