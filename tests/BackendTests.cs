@@ -200,6 +200,10 @@ namespace tests
         [Fact]
         public void SystemSettingsComeFromKeyValues()
         {
+            SysOption.InitParams();
+            Assert.True(SysOption.ExsitWindow("增值税专用发票开具"));
+            Assert.False(SysOption.ExsitWindow("记事本"));
+
             Assert.True(KV.KVSave("sys_automatch", "1"));
             Assert.True(KV.KVSave("sys_taxwindows", "开具增值税普通发票,Form1税"));
             Assert.True(KV.KVSave("page_word", "{\"title\":\"开票助手\"}"));

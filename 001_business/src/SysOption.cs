@@ -83,7 +83,11 @@ namespace business
             string sys_automatch = KV.KVQuery("sys_automatch");
             initSucceed = sys_automatch != "";
             SysOption.UseAutoMatch = sys_automatch == "1";
-            SysOption.TaxWindows = KV.KVQuery("sys_taxwindows");
+            string sys_taxwindows = KV.KVQuery("sys_taxwindows");
+            if (sys_taxwindows != "")
+            {
+                SysOption.TaxWindows = sys_taxwindows;
+            }
             string dics = KV.KVQuery("page_word");
             try
             {
