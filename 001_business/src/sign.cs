@@ -39,6 +39,7 @@ namespace business
             HMACSHA1 objHMAC = new HMACSHA1(System.Text.Encoding.UTF8.GetBytes(secret));//SHA-1，金鑰
             byte[] bytesData = System.Text.Encoding.UTF8.GetBytes(orgData);//utf8格式
             byte[] hashData = objHMAC.ComputeHash(bytesData);
+            objHMAC.Dispose();
             StringBuilder strb = new StringBuilder();
             foreach (var item in hashData)
             {
