@@ -9,7 +9,7 @@ namespace business
 {
     public class App
     {
-        private const string CEHCKUPDATEURL = "/api/pc/check_update";
+        private const string CHECKUPDATEURL = "/api/pc/check_update";
         private const int timeout = 10 * 1000;
         private static RestClient GetRestClient()
         {
@@ -31,7 +31,7 @@ namespace business
         public static RespCheckUpdate CheckUpdate(ReqCheckUpdate req)
         {
             var client = GetRestClient();
-            RestRequest request = new RestRequest(CEHCKUPDATEURL, Method.POST);
+            RestRequest request = new RestRequest(CHECKUPDATEURL, Method.POST);
             request.AddObject(req);
 
             ApiTool.SignRequest(ref request);
@@ -39,7 +39,7 @@ namespace business
             var response = client.Execute<RespCheckUpdate>(request);
             if (response.ErrorException != null)
             {
-                LogHelper.WriteLog($"[business] [CheckUpdate] p: {JsonHepler.ToJson(request.Parameters)}, err:{response.ErrorMessage}");
+                LogHelper.WriteLog($"[business] [CheckUpdate] p: {JsonHelper.ToJson(request.Parameters)}, err:{response.ErrorMessage}");
                 return null;
             }
             return response.Data;

@@ -44,7 +44,7 @@ namespace business
             {
                 return true;
             }
-            LogHelper.WriteLog($"[business] [KVSave] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+            LogHelper.WriteLog($"[business] [KVSave] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             return false;
         }
 
@@ -62,7 +62,7 @@ namespace business
             {
                 return response.Data.details.v;
             }
-            LogHelper.WriteLog($"[business] [KVSave] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+            LogHelper.WriteLog($"[business] [KVSave] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             return "";
         }
 
@@ -71,7 +71,7 @@ namespace business
             var c = KVQuery(k);
             if (c != "")
             {
-                return JsonHepler.JsonDeserialize<T>(c);
+                return JsonHelper.JsonDeserialize<T>(c);
             }
             return default(T);
         }

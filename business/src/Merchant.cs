@@ -26,7 +26,7 @@ namespace business
         private const string REGISTERURL = "api/pc/register";
         private const string MSGURL = "/api/pc/message";
         private const string COLLECTURL = "/api/pc/collect";
-        private const string LOGTURL = "/api/pc/log";
+        private const string LOGURL = "/api/pc/log";
         private const string INVITURL = "/api/pc/invitecode";
         private const string FILEQRCODE = "qrcode";
         private const string LOGINURL = "/api/pc/login";
@@ -66,7 +66,7 @@ namespace business
             {
                 return true;
             }
-            LogHelper.WriteLog($"[business] [Smscode] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+            LogHelper.WriteLog($"[business] [Smscode] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             return false;
         }
 
@@ -79,7 +79,7 @@ namespace business
             var response = client.Execute<RespRegister>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [Register] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [Register] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }
@@ -93,7 +93,7 @@ namespace business
             var response = client.Execute<RespLogin>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [Register] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [Register] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }
@@ -106,7 +106,7 @@ namespace business
             var response = client.Execute<RespChangePhone>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [Register] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [Register] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }
@@ -120,7 +120,7 @@ namespace business
             var response = client.Execute<RespValid>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [valid] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [valid] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }
@@ -134,7 +134,7 @@ namespace business
             var response = client.Execute<RespMessage>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [SyncMessge] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [SyncMessge] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }
@@ -149,7 +149,7 @@ namespace business
             {
                 if (!(response.Data != null && response.Data.code == 0))
                 {
-                    LogHelper.WriteLog($"[business] [SyncMessge] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                    LogHelper.WriteLog($"[business] [SyncMessge] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
                 }
                 callback(response.Data);
             });
@@ -158,7 +158,7 @@ namespace business
         public static void Log(ReqLog req, Action<RespLog> callback)
         {
             var client = GetRestClient();
-            RestRequest request = new RestRequest(LOGTURL, Method.POST);
+            RestRequest request = new RestRequest(LOGURL, Method.POST);
             request.AddObject(req);
             ApiTool.SignRequest(ref request);
             client.ExecuteAsync<RespLog>(request, (response) =>
@@ -179,7 +179,7 @@ namespace business
             var response = client.Execute<RespCollect>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [Collect] p: {JsonHepler.ToJson(request.Parameters)}, r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [Collect] p: {JsonHelper.ToJson(request.Parameters)}, r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }
@@ -193,7 +193,7 @@ namespace business
             var response = client.Execute<RespProduct>(request);
             if (response.ErrorException != null)
             {
-                LogHelper.WriteLog($"[business] [RespProduct] p: {JsonHepler.ToJson(request.Parameters)}, err:{response.ErrorMessage}");
+                LogHelper.WriteLog($"[business] [RespProduct] p: {JsonHelper.ToJson(request.Parameters)}, err:{response.ErrorMessage}");
             }
             return response.Data;
         }
@@ -206,7 +206,7 @@ namespace business
             var response = client.Execute<RespInvit>(request);
             if (!(response.Data != null && response.Data.code == 0))
             {
-                LogHelper.WriteLog($"[business] [RespInvit] r:{JsonHepler.ToJson(response)}");
+                LogHelper.WriteLog($"[business] [RespInvit] r:{JsonHelper.ToJson(response)}");
             }
             return response.Data;
         }

@@ -93,7 +93,7 @@ namespace business
             {
                 if (dics != "")
                 {
-                    WordDics = JsonHepler.JsonDeserialize<Dictionary<string, string>>(dics);
+                    WordDics = JsonHelper.JsonDeserialize<Dictionary<string, string>>(dics);
                 }
             }
             catch (Exception E)

@@ -42,21 +42,21 @@ namespace Model.api.header
         /// <summary>
         /// Each setter replaces the whole item, so name and text must both be passed again.
         /// </summary>
-        public void SetSid(String lable, string text)
+        public void SetSid(String label, string text)
         {
-            sid = new headerItem(lable, text);
+            sid = new headerItem(label, text);
         }
-        public void SetVer(String lable, string text)
+        public void SetVer(String label, string text)
         {
-            ver = new headerItem(lable, text);
+            ver = new headerItem(label, text);
         }
-        public void SetTimestamp(String lable, string text)
+        public void SetTimestamp(String label, string text)
         {
-            timestamp = new headerItem(lable, text);
+            timestamp = new headerItem(label, text);
         }
-        public void SetSigndata(String lable, string text)
+        public void SetSigndata(String label, string text)
         {
-            signdata = new headerItem(lable, text);
+            signdata = new headerItem(label, text);
         }
     }
 

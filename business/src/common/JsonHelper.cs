@@ -2,7 +2,7 @@ using Newtonsoft.Json;
 
 namespace common
 {
-    public class JsonHepler
+    public class JsonHelper
     {
         /// <summary>
         /// Loops and members that can't be read are left out, so what the callers log never throws.
