@@ -1,4 +1,3 @@
-using Model.api.header;
 using RestSharp;
 
 namespace business
@@ -7,8 +6,7 @@ namespace business
     {
         public static void SignRequest(ref RestRequest req)
         {
-            header hder = SysOption.ApiHeader;
-            sign.SignData(ref req, hder);
+            sign.SignData(ref req, SysOption.ApiHeader);
         }
     }
 }

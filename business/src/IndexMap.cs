@@ -26,7 +26,7 @@ namespace business
         /// </summary>
         public void FromConfig(string s)
         {
-            string[] spl = s.Split(this.dot);
+            string[] spl = s.Split(this.separator);
             this.window_name = this.select(spl, 0);
             this.amount = this.select(spl, 1);
             this.co_name_index = this.select(spl, 2);
@@ -46,14 +46,13 @@ namespace business
 
         public string ToConfig()
         {
-            char bl = this.dot;
-            string s = this.window_name + bl + this.amount + bl + this.co_name_index + bl + this.tax_id_index;
+            string s = this.window_name + this.separator + this.amount + this.separator + this.co_name_index + this.separator + this.tax_id_index;
             if (this.address_index != "")
             {
-                s = s + bl + this.address_index + bl + this.bank_index;
+                s = s + this.separator + this.address_index + this.separator + this.bank_index;
             }
             return s;
         }
-        private char dot = ';';
+        private char separator = ';';
     }
 }

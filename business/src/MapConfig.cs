@@ -38,7 +38,7 @@ namespace business
             }
         }
 
-        public string ToConfig/*保存数据*/()
+        public string ToConfig()//保存数据
         {
             string conf = "";
             foreach (KeyValuePair<string, IndexMap> item in this.dics)
