@@ -50,10 +50,8 @@ namespace business
 
         public static string GetTimeStampTen()
         {
-            Int64 retval = 0;
-            var st = DateTime.Now;
-            st = st.ToUniversalTime();
-            retval = (st.Ticks - 621355968000000000) / 10000000;
+            var st = DateTime.Now.ToUniversalTime();
+            Int64 retval = (st.Ticks - 621355968000000000) / TimeSpan.TicksPerSecond;
             return retval.ToString();
         }
     }
